@@ -269,6 +269,7 @@ public class dinobrain : MonoBehaviour
         {
             flag = true;
             navagent.destination = selctRandomDest();
+            navagent.Resume();
             setMode(2);
         }
 
@@ -327,6 +328,6 @@ public class dinobrain : MonoBehaviour
     }
     public void die()
     {
-
+        health = 0;
     }
 }
