@@ -38,6 +38,8 @@ public class Admanager : MonoBehaviour
     private void interstitial_AdClosed(object sender, EventArgs e)
     {
         // An ad shows once, so a new one is loaded for the next showAd call.
+        interstitial.AdClosed -= interstitial_AdClosed;
+        interstitial.Destroy();
         RequestInterstitial();
     }
 

@@ -94,7 +94,7 @@ public class dinobrain : MonoBehaviour
         steerVector.y = 0;
 
 
-        if (steerVector.magnitude > 0.1 || terrainNormal.magnitude > 0.1)
+        if (steerVector.magnitude > 0.1 && terrainNormal.magnitude > 0.1)
         {
             //This causes the unit to turn to face the path the NavMeshAgent has set out for it
             Quaternion rot = Quaternion.LookRotation(steerVector, Vector3.up);
@@ -255,7 +255,10 @@ public class dinobrain : MonoBehaviour
     {
         Healthbar hb = (Healthbar)GameObject.Find("Healthbar").GetComponent<Healthbar>();
 
-        hb.ModifyHealth(100);
+        if (mode == 4)
+        {
+            hb.ModifyHealth(100);
+        }
 
 
         helahflag = true;

@@ -21,6 +21,7 @@ public class InterstitialAd
     public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
     public void LoadAd(AdRequest request) => loaded = true;
     public bool IsLoaded() => loaded;
+    public void Destroy() => loaded = false;
 
     public void Show()
     {

@@ -71,7 +71,10 @@ public class JobTests
     [Fact]
     public void Heading_FacesTheSteeringTargetAndLeansUpToTheTerrainNormal()
     {
-        Run(23);
+        scene.creature.transform.rotation = Quaternion.FromToRotation(forward, new(1, 0, 0));
+        Run(19);
+        AssertNear(new(1, 0, 0), scene.creature.transform.rotation * forward);
+        Run(4);
         Vector3 toTarget = agent.steeringTarget - position;
         AssertNear(new(toTarget.x / toTarget.magnitude, 0, toTarget.z / toTarget.magnitude), scene.creature.transform.rotation * forward);
         scene.terrain.terrainData.normal = new(0.6f, 0.8f, 0);
