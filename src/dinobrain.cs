@@ -61,8 +61,7 @@ public class dinobrain : MonoBehaviour
     }
     GameObject FindChild(string pRoot, string pName)
     {
-        Transform thisTransform = gameObject.GetComponent<Transform>();
-        foreach (Transform child in thisTransform)
+        foreach (Transform child in transform)
         {
 
             if (child.gameObject.name == pName)
@@ -146,8 +145,7 @@ public class dinobrain : MonoBehaviour
             animator.Play("die");
             Invoke("stopdieani", 1f);
             play = false;
-            Healthbar hb = (Healthbar)GameObject.Find("Healthbar").GetComponent<Healthbar>();
-            hb.ModifyHealth(1000);
+            GameObject.Find("Healthbar").GetComponent<Healthbar>().ModifyHealth(1000);
 
         }
 
@@ -253,7 +251,7 @@ public class dinobrain : MonoBehaviour
 
     void modifiyhealth()
     {
-        Healthbar hb = (Healthbar)GameObject.Find("Healthbar").GetComponent<Healthbar>();
+        Healthbar hb = GameObject.Find("Healthbar").GetComponent<Healthbar>();
 
         if (mode == 4)
         {
