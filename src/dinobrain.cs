@@ -14,7 +14,7 @@ public class dinobrain : MonoBehaviour
     private float weakness;
     public string name;
     public string childname;
-    private GameObject ant;
+    private GameObject child;
     public Terrain terrain;
     private Quaternion lookRotation;
     private bool defend;
@@ -22,7 +22,7 @@ public class dinobrain : MonoBehaviour
     private SkinnedMeshRenderer mr;
     public string defendanimation = "swing";
     public string runanimation = "run";
-    private float enegy = 500;
+    private float energy = 500;
     public int type = 1; // 1-> herbivore or 2-> carnivore
     public bool dangerous = true; // deadly or not
     private float health = 100;
@@ -32,20 +32,20 @@ public class dinobrain : MonoBehaviour
     private bool play = true;
     private Vector3 oldpos = new Vector3(0, 0, 0);
 
-    private bool helahflag = true;
+    private bool healthflag = true;
 
     void Start()
     {
 
         animator = gameObject.GetComponent<Animation>();
-        ant = FindChild(gameObject.name, childname);
-        mr = ant.GetComponent<SkinnedMeshRenderer>();
+        child = FindChild(gameObject.name, childname);
+        mr = child.GetComponent<SkinnedMeshRenderer>();
         navagent = gameObject.GetComponent<NavMeshAgent>();
 
         // The integer overload excludes the maximum, so this gives 0, 1 or 2.
         weakness = Random.Range(0, 3);
-        enegy = Random.Range(100, 500);
-        // Rotation is set by doupadte so the body can tilt to the slope, so the agent must not
+        energy = Random.Range(100, 500);
+        // Rotation is set by orient so the body can tilt to the slope, so the agent must not
         // rotate it too.
         navagent.updateRotation = false;
         lookRotation = transform.rotation;
@@ -81,7 +81,7 @@ public class dinobrain : MonoBehaviour
         return terrain.terrainData.GetInterpolatedNormal(mapPosition.x, mapPosition.y);
     }
 
-    void doupadte()
+    void orient()
     {
         //Orient Systems
         Vector3 terrainNormal = GetTerrainNormal();
@@ -149,7 +149,7 @@ public class dinobrain : MonoBehaviour
 
         }
 
-        doupadte();
+        orient();
 
         // idle
 
@@ -216,12 +216,12 @@ public class dinobrain : MonoBehaviour
                 setMode(3);
                 // run in the dest 
                 navagent.speed = 3f;
-                navagent.destination = selctRandomDest();
+                navagent.destination = selectRandomDest();
 
             }
             // Only one damage call is pending at a time. modifiyhealth clears the flag, so damage
             // repeats every 2 seconds while defending.
-            if (helahflag)
+            if (healthflag)
             {
 
                 if (dangerous)
@@ -232,7 +232,7 @@ public class dinobrain : MonoBehaviour
 
 
                 }
-                helahflag = false;
+                healthflag = false;
 
             }
             // look at
@@ -259,7 +259,7 @@ public class dinobrain : MonoBehaviour
         }
 
 
-        helahflag = true;
+        healthflag = true;
     }
 
     void setDest()
@@ -269,7 +269,7 @@ public class dinobrain : MonoBehaviour
         if (!defend)
         {
             flag = true;
-            navagent.destination = selctRandomDest();
+            navagent.destination = selectRandomDest();
             navagent.Resume();
             setMode(2);
         }
@@ -309,7 +309,7 @@ public class dinobrain : MonoBehaviour
                 defend = true;
                 //player fled
                 navagent.speed = 9f;
-                navagent.destination = selctRandomDest();
+                navagent.destination = selectRandomDest();
                 animator.Stop();
                 setMode(3);
 
@@ -321,7 +321,7 @@ public class dinobrain : MonoBehaviour
 
 
     }
-    Vector3 selctRandomDest()
+    Vector3 selectRandomDest()
     {
         // Integer ranges exclude their maximum, so x is -3..457, z is 20..670 and height is fixed
         // at 6.
