@@ -7,7 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Each test plays the example's scene from a new start.
-public class JobTests
+public class ScriptTests
 {
     private static readonly Vector3 home = new(200, 6, 300), forward = new(0, 0, 1);
     private readonly Scene scene = new();
